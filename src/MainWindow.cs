@@ -5,6 +5,31 @@ using System.Windows.Forms;
 
 namespace Safemoney
 {
+    internal sealed class MainWindow : Form
+    {
+        public MainWindow()
+        {
+            Text = "Safemoney";
+            BackColor = Ui.Background;
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            MaximizeBox = false;
+            ClientSize = new Size(320, 330);
+
+            // The logo is 120 by 120 so it draws its design box at scale 1.
+            var logo = new LogoView { Bounds = new Rectangle(100, 28, 120, 120) };
+            var progress = new RoundedProgress { Bounds = new Rectangle(24, 180, 272, 10) };
+            var finish = new FlatButton(true) { Text = "Finish", Bounds = new Rectangle(24, 218, 272, 40) };
+            var restart = new FlatButton(false) { Text = "Restart", Bounds = new Rectangle(24, 270, 272, 40) };
+            finish.Click += (s, e) =>
+            {
+                logo.StopSpin();
+                progress.SetPercent(100);
+            };
+            restart.Click += (s, e) => progress.SetIndeterminate();
+            Controls.AddRange(new Control[] { logo, progress, finish, restart });
+        }
+    }
+
     internal sealed class LogoView : Control
     {
         private float arcAngle;
