@@ -13,11 +13,14 @@ namespace Safemoney.Tests
 {
     internal static class Render
     {
-        public static Bitmap Draw(Control control)
+        // Draws the control as it paints itself and reads one pixel.
+        public static Color Pixel(Control control, int x, int y)
         {
-            var bitmap = new Bitmap(control.Width, control.Height);
-            control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
-            return bitmap;
+            using (var bitmap = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+                return bitmap.GetPixel(x, y);
+            }
         }
 
         public static bool IsColour(Color pixel, Color expected)
@@ -49,20 +52,15 @@ namespace Safemoney.Tests
             using (var progress = new RoundedProgress { Width = 280, Height = 10 })
             {
                 progress.SetPercent(50);
-                using (Bitmap half = Render.Draw(progress))
-                {
-                    Assert.False(Render.IsColour(half.GetPixel(60, 5), Ui.Surface));
-                    Assert.True(Render.IsColour(half.GetPixel(220, 5), Ui.Surface));
-                }
+                Assert.False(Render.IsColour(Render.Pixel(progress, 60, 5), Ui.Surface));
+                Assert.True(Render.IsColour(Render.Pixel(progress, 220, 5), Ui.Surface));
                 progress.SetPercent(150);
-                using (Bitmap full = Render.Draw(progress))
-                    Assert.False(Render.IsColour(full.GetPixel(270, 5), Ui.Surface));
+                Assert.False(Render.IsColour(Render.Pixel(progress, 270, 5), Ui.Surface));
                 // Let the sweep move first, so a negative value left unclamped would draw its stripe.
                 progress.SetIndeterminate();
-                Assert.True(Render.PumpUntil(() => { using (Bitmap b = Render.Draw(progress)) return !Render.IsColour(b.GetPixel(10, 5), Ui.Surface); }));
+                Assert.True(Render.PumpUntil(() => !Render.IsColour(Render.Pixel(progress, 10, 5), Ui.Surface)));
                 progress.SetPercent(-20);
-                using (Bitmap none = Render.Draw(progress))
-                    Assert.True(Render.IsColour(none.GetPixel(10, 5), Ui.Surface));
+                Assert.True(Render.IsColour(Render.Pixel(progress, 10, 5), Ui.Surface));
             }
         }
     }
@@ -76,11 +74,10 @@ namespace Safemoney.Tests
             using (var logo = new LogoView { Width = 240, Height = 300 })
             {
                 Color dot = Color.FromArgb(91, 224, 255);
-                Assert.True(Render.PumpUntil(() => { using (Bitmap b = Render.Draw(logo)) return !Render.IsColour(b.GetPixel(196, 120), dot); }));
+                Assert.True(Render.PumpUntil(() => !Render.IsColour(Render.Pixel(logo, 196, 120), dot)));
                 logo.StopSpin();
                 Render.PumpUntil(() => false);
-                using (Bitmap stopped = Render.Draw(logo))
-                    Assert.True(Render.IsColour(stopped.GetPixel(196, 120), dot));
+                Assert.True(Render.IsColour(Render.Pixel(logo, 196, 120), dot));
             }
         }
     }
@@ -93,22 +90,15 @@ namespace Safemoney.Tests
             using (var accent = new FlatButton(true) { Width = 200, Height = 40 })
             using (var plain = new FlatButton(false) { Width = 200, Height = 40 })
             {
-                using (Bitmap b = Render.Draw(accent))
-                {
-                    Color left = b.GetPixel(20, 20), right = b.GetPixel(180, 20);
-                    Assert.True(left.R > right.R && left.G < right.G);
-                    Render.Raise(accent, "MouseEnter");
-                    using (Bitmap hovered = Render.Draw(accent))
-                        Assert.True(hovered.GetPixel(20, 20).R > left.R);
-                }
-                using (Bitmap b = Render.Draw(plain))
-                {
-                    Color tint = b.GetPixel(20, 20);
-                    Assert.False(Render.IsColour(tint, Ui.Background));
-                    Render.Raise(plain, "MouseEnter");
-                    using (Bitmap hovered = Render.Draw(plain))
-                        Assert.True(hovered.GetPixel(20, 20).B > tint.B);
-                }
+                Color left = Render.Pixel(accent, 20, 20), right = Render.Pixel(accent, 180, 20);
+                Assert.True(left.R > right.R && left.G < right.G);
+                Render.Raise(accent, "MouseEnter");
+                Assert.True(Render.Pixel(accent, 20, 20).R > left.R);
+
+                Color tint = Render.Pixel(plain, 20, 20);
+                Assert.False(Render.IsColour(tint, Ui.Background));
+                Render.Raise(plain, "MouseEnter");
+                Assert.True(Render.Pixel(plain, 20, 20).B > tint.B);
             }
         }
     }
@@ -125,14 +115,12 @@ namespace Safemoney.Tests
                 int end = progress.Width - 6;
 
                 Render.Raise(buttons.Single(b => b.Text == "Finish"), "Click");
-                using (Bitmap full = Render.Draw(progress))
-                    Assert.False(Render.IsColour(full.GetPixel(end, 5), Ui.Surface));
+                Assert.False(Render.IsColour(Render.Pixel(progress, end, 5), Ui.Surface));
 
                 Render.Raise(buttons.Single(b => b.Text == "Restart"), "Click");
-                using (Bitmap restarted = Render.Draw(progress))
-                    Assert.True(Render.IsColour(restarted.GetPixel(end, 5), Ui.Surface));
+                Assert.True(Render.IsColour(Render.Pixel(progress, end, 5), Ui.Surface));
                 // The stripe comes back in from the left.
-                Assert.True(Render.PumpUntil(() => { using (Bitmap b = Render.Draw(progress)) return !Render.IsColour(b.GetPixel(10, 5), Ui.Surface); }));
+                Assert.True(Render.PumpUntil(() => !Render.IsColour(Render.Pixel(progress, 10, 5), Ui.Surface)));
             }
         }
     }
