@@ -87,11 +87,11 @@ namespace Safemoney
             using (var halo = new Pen(glow, 3f))
                 graphics.DrawEllipse(halo, 8, 8, 104, 104);
 
-            using (var gradient = Diagonal(box, Color.FromArgb(91, 95, 255), Color.FromArgb(46, 196, 255)))
+            using (var gradient = Diagonal(box, Ui.AccentFrom, Ui.AccentTo))
             {
                 var blend = new ColorBlend
                 {
-                    Colors = new[] { Color.FromArgb(91, 95, 255), Color.FromArgb(139, 92, 246), Color.FromArgb(46, 196, 255) },
+                    Colors = new[] { Ui.AccentFrom, Color.FromArgb(139, 92, 246), Ui.AccentTo },
                     Positions = new[] { 0f, 0.55f, 1f }
                 };
                 gradient.InterpolationColors = blend;
@@ -110,11 +110,11 @@ namespace Safemoney
             using (var dotBrush = new SolidBrush(Color.FromArgb(91, 224, 255)))
                 graphics.FillEllipse(dotBrush, dotX - 3.2f, dotY - 3.2f, 6.4f, 6.4f);
 
-            using (var coreGradient = Diagonal(box, Color.FromArgb(167, 139, 250), Color.FromArgb(91, 95, 255)))
+            using (var coreGradient = Diagonal(box, Color.FromArgb(167, 139, 250), Ui.AccentFrom))
             {
                 var blend = new ColorBlend
                 {
-                    Colors = new[] { Color.FromArgb(167, 139, 250), Color.FromArgb(139, 92, 246), Color.FromArgb(91, 95, 255) },
+                    Colors = new[] { Color.FromArgb(167, 139, 250), Color.FromArgb(139, 92, 246), Ui.AccentFrom },
                     Positions = new[] { 0f, 0.6f, 1f }
                 };
                 coreGradient.InterpolationColors = blend;
